@@ -36,21 +36,22 @@ namespace OnOffCharge2
 
             // The 32-bit registry view is read whatever the process bitness, so 64-bit Windows
             // reads the redirected 32-bit copy of the key.
-            localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY);
-
-            if (appCenterKey != null)
+            using (localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY))
             {
-                inputColor = appCenterKey.GetValue(REG_COLOR_NAME).ToString();
-
-                // Only an empty value falls back to Blue here; any other text goes straight to
-                // int.Parse.
-                if (inputColor.Length == 0)
+                if (appCenterKey != null)
                 {
-                    return;
-                }
+                    inputColor = appCenterKey.GetValue(REG_COLOR_NAME, string.Empty).ToString();
 
-                colorNumber = int.Parse(inputColor);
+                    // Only a missing or empty value falls back to Blue here; any other text goes
+                    // straight to int.Parse.
+                    if (inputColor.Length == 0)
+                    {
+                        return;
+                    }
+
+                    colorNumber = int.Parse(inputColor);
+                }
             }
 
             // Numbers above MAX_COLOR_OPTION keep the Blue default, e.g. 4 gives Blue while 2 is

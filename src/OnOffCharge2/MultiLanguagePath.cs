@@ -70,10 +70,11 @@ namespace OnOffCharge2
             {
                 // A missing key, a missing value or a non-string value all throw inside this try
                 // and end in the ENG fallback.
-                RegistryKey localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                RegistryKey appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY);
-
-                tmpLanguage = (string)appCenterKey.GetValue(REG_LANGUAGE_NAME);
+                using (RegistryKey localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                using (RegistryKey appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY))
+                {
+                    tmpLanguage = (string)appCenterKey.GetValue(REG_LANGUAGE_NAME);
+                }
 
                 if (tmpLanguage.Length == 0)
                 {

@@ -79,6 +79,8 @@ namespace OnOffCharge2.Tests
         public void ColourOutOfRangeEmptyOrMissingGivesBlue()
         {
             Assert.Equal(GuiSkinColor.Blue, ColorFor(null));
+            SetValue("Lang", "ENG");
+            Assert.Equal(GuiSkinColor.Blue, ColorFor(null));
             Assert.Equal(GuiSkinColor.Blue, ColorFor(""));
             Assert.Equal(GuiSkinColor.Blue, ColorFor("4"));
         }
