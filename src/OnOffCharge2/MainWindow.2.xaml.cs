@@ -920,14 +920,14 @@ namespace OnOffCharge2
         /// <param name="e"></param>
         private void HandleCultureChangeEvent(object sender, EventArrivedEventArgs e)
         {
-            // Also runs on the WMI event thread. Any failure is swallowed and the current language
-            // stays.
+            // Also runs on the WMI event thread, so the resource is loaded through Dispatcher.Invoke.
+            // Any failure is swallowed and the current language stays.
             try
             {
                 //
                 // Load language resource
                 //
-                LoadLanguageResource();
+                this.Dispatcher.Invoke(new Action(LoadLanguageResource));
             }
             catch (Exception)
             {

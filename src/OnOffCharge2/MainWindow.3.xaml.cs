@@ -902,9 +902,9 @@ namespace OnOffCharge2
         {
             try
             {
-                // Runs on the WMI worker thread. FindResource and the XmlDataProvider source
-                // change happen off the UI thread, and any exception is swallowed.
-                LoadLanguageResource();
+                // Runs on the WMI worker thread, so FindResource and the XmlDataProvider source
+                // change go through Dispatcher.Invoke; any exception is swallowed.
+                this.Dispatcher.Invoke(new Action(LoadLanguageResource));
             }
             catch (Exception exception)
             {
