@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Runtime.InteropServices;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -1045,10 +1046,10 @@ namespace OnOffCharge2
         /// <summary>
         /// Switches every port on, then power-cycles each physical port that still reports no
         /// vendor. A port that already reports a device is left on. With 500 ms pauses the handler
-        /// can wait up to 1.5 s on the UI thread: one pause after switching on and one per cycled
-        /// port.
+        /// can take up to 1.5 s: one pause after switching on and one per cycled port. The pauses
+        /// are awaited, so the window keeps repainting meanwhile.
         /// </summary>
-        private void RescanImage_MouseDown_1(object sender, MouseButtonEventArgs e)
+        private async void RescanImage_MouseDown_1(object sender, MouseButtonEventArgs e)
         {
             // This is re-enabled only at the end of the handler.
             Rescan_Image.IsEnabled = false;
@@ -1065,7 +1066,7 @@ namespace OnOffCharge2
                 
                 // Gives the driver time to report an attached device before the state is read
                 // again.
-                Thread.Sleep(500);
+                await Task.Delay(500);
                 
                 CHARGERINFO data2 = new CHARGERINFO();
                 if (Apcall_Function0_Get_ChargerPort_Info(ref data2))
@@ -1092,7 +1093,7 @@ namespace OnOffCharge2
                         }
                         Apcall_Function1_Set_ChargerPort_Mode(ref data2);
 
-                        Thread.Sleep(500);
+                        await Task.Delay(500);
 
                         for (int i = 0; i < data2.fastchargeportnum; i++)
                         {
@@ -1130,7 +1131,7 @@ namespace OnOffCharge2
                         }
                         Apcall_Function1_Set_ChargerPort_Mode(ref data3);
 
-                        Thread.Sleep(500);
+                        await Task.Delay(500);
 
                         for (int i = 0; i < data3.fastchargeportnum; i++)
                         {

@@ -15,6 +15,7 @@ using System.Xml;
 
 using Microsoft.Win32;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 
 
@@ -987,7 +988,7 @@ namespace OnOffCharge2
                 this.StatusLabel.Content = "UsbCharger Not Ready!!!!";
             }
         }
-        private void RescanImage_MouseDown_1(object sender, MouseButtonEventArgs e)
+        private async void RescanImage_MouseDown_1(object sender, MouseButtonEventArgs e)
         {
 
             Rescan_Image.IsEnabled = false;
@@ -1007,8 +1008,8 @@ namespace OnOffCharge2
 
                 Apcall_Function1_Set_ChargerPort_Mode(ref CHARGERINFO);
                 // The 500 ms pause gives the driver and the device time to settle before the state
-                // is read back. It blocks the UI thread for that long.
-                Thread.Sleep(500);
+                // is read back.
+                await Task.Delay(500);
 
                 if (true == Apcall_Function0_Get_ChargerPort_Info(ref CHARGERINFO))
                 {
@@ -1035,7 +1036,7 @@ namespace OnOffCharge2
                             }
                         }
                         Apcall_Function1_Set_ChargerPort_Mode(ref CHARGERINFO);
-                        Thread.Sleep(500);
+                        await Task.Delay(500);
                         for (int j = 0; j < CHARGERINFO.fastchargeportnum; j++)
                         {
                             if (CHARGERINFO.portphysic[j] == 0)
@@ -1072,7 +1073,7 @@ namespace OnOffCharge2
                             }
                         }
                         Apcall_Function1_Set_ChargerPort_Mode(ref CHARGERINFO);
-                        Thread.Sleep(500);
+                        await Task.Delay(500);
                         for (int j = 0; j < CHARGERINFO.fastchargeportnum; j++)
                         {
                             if (CHARGERINFO.portphysic[j] == 0x1)
@@ -1089,8 +1090,7 @@ namespace OnOffCharge2
             // current system setting.
             GuiSkinInfo skininfo = new GuiSkinInfo();
             GuiSkinColor skinColor = GuiSkinColor.Blue;
-            // The method runs entirely on the UI thread, so the window does not repaint during the
-            // sleeps.
+            // The pauses above are awaited, so the window keeps repainting during them.
             skininfo.GetColor(out skinColor);
             Update_ControlColor(skinColor);
 
