@@ -1342,8 +1342,6 @@ namespace OnOffCharge2
             // MouseLeave removes the transform.
             ScaleTransform scale1 = new ScaleTransform(0.95, 0.95, 50, 50);
             Rescan_Image.Source = myBitmapImage6;
-            // The leave handler loads the same "2" image, so hover changes only the scale; the
-            // skin's 08 image is restored only on the next redraw.
             Rescan_Image.RenderTransform = scale1;
         }
 
@@ -1357,13 +1355,13 @@ namespace OnOffCharge2
             switch (skinColor)
             {
                 case GuiSkinColor.Orange:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan O2.jpg", UriKind.Relative));
+                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Orange.bmp", UriKind.Relative));
                     break;
                 case GuiSkinColor.Green:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan G2.jpg", UriKind.Relative));
+                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Green.bmp", UriKind.Relative));
                     break;
                 default:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan B2.jpg", UriKind.Relative));
+                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Blue.bmp", UriKind.Relative));
                     break;
             }
 
