@@ -23,7 +23,7 @@ typedef int32_t BOOL;
 
 #define PORT_COUNT 2
 
-/* Field for field as CHARGERINFO in MainWindow.2.xaml.cs: sequential, natural alignment. */
+/* Field for field as CHARGERINFO in MainWindow.xaml.cs: sequential, natural alignment. */
 typedef struct
 {
     uint32_t fastchargeportnum;
