@@ -580,10 +580,10 @@ namespace OnOffCharge2
             }
 
             // 初期のチェックボックス色
-            SolidColorBrush myBrush4DC = new SolidColorBrush();
-            myBrush4DC.Color = Color.FromArgb(255, 255, 100, 100);
+            SolidColorBrush RedBrush = new SolidColorBrush();
+            RedBrush.Color = Color.FromArgb(255, 255, 100, 100);
 
-            Port1Mode0CheckBox.Foreground = myBrush4DC;
+            Port1Mode0CheckBox.Foreground = RedBrush;
             // GPIO mode 1 is shown as ON and any other value as OFF. The OFF box is always set to
             // the opposite of the ON box, so exactly one of each pair is checked.
             Port1Mode0CheckBox.IsChecked = (GPIO_Mode[0] == 1) ? true : false;
@@ -593,115 +593,115 @@ namespace OnOffCharge2
             Port2Mode1CheckBox.IsChecked = (Port2Mode0CheckBox.IsChecked == true) ? false : true;
 
             // ブラシの作成
-            SolidColorBrush myBrush = new SolidColorBrush();
-            SolidColorBrush myBrush2 = new SolidColorBrush();
-            BitmapImage myBitmapImage7 = new BitmapImage(new Uri("Resources/04-All.bmp", UriKind.Relative));
-            BitmapImage myBitmapImage, myBitmapImage2, myBitmapImage3, myBitmapImage4, myBitmapImage6, myBitmapImage8;
-            ImageBrush myBrush3 = new ImageBrush();
+            SolidColorBrush FontBrush = new SolidColorBrush();
+            SolidColorBrush UnSpotlightBrush = new SolidColorBrush();
+            BitmapImage emptyPortImage = new BitmapImage(new Uri("Resources/04-All.bmp", UriKind.Relative));
+            BitmapImage frameImage, deviceOnImage, noDeviceOnImage, portOffImage, rescanImage, attachedPortImage;
+            ImageBrush MainDeskTop = new ImageBrush();
 
             // 非アクティブ時のチェックボックス色
-            myBrush2.Color = Color.FromArgb(255, 100, 100, 100);
+            UnSpotlightBrush.Color = Color.FromArgb(255, 100, 100, 100);
 
 
             switch (skinColor)
             {
                 case GuiSkinColor.Orange:
-                    myBrush.Color = Color.FromArgb(255, 254, 101, 0);
-                    myBitmapImage = new BitmapImage(new Uri("Resources/02-Orange.bmp", UriKind.Relative));
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Orange.bmp", UriKind.Relative));
-                    myBitmapImage3 = new BitmapImage(new Uri("Resources/07-Orange.bmp", UriKind.Relative));
-                    myBitmapImage4 = new BitmapImage(new Uri("Resources/06-Orange.bmp", UriKind.Relative));
-                    myBitmapImage2 = new BitmapImage(new Uri("Resources/05-Orange.bmp", UriKind.Relative));
-                    myBitmapImage8 = new BitmapImage(new Uri("Resources/03-Orange.bmp", UriKind.Relative));
-                    myBrush3.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 O-01.png", UriKind.RelativeOrAbsolute));
+                    FontBrush.Color = Color.FromArgb(255, 254, 101, 0);
+                    frameImage = new BitmapImage(new Uri("Resources/02-Orange.bmp", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/08-Orange.bmp", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Orange.bmp", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Orange.bmp", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Orange.bmp", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Orange.bmp", UriKind.Relative));
+                    MainDeskTop.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 O-01.png", UriKind.RelativeOrAbsolute));
                     break;
                 case GuiSkinColor.Green:
-                    myBrush.Color = Color.FromArgb(255, 126, 224, 0);
-                    myBitmapImage = new BitmapImage(new Uri("Resources/02-Green.bmp", UriKind.Relative));
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Green.bmp", UriKind.Relative));
-                    myBitmapImage3 = new BitmapImage(new Uri("Resources/07-Green.bmp", UriKind.Relative));
-                    myBitmapImage4 = new BitmapImage(new Uri("Resources/06-Green.bmp", UriKind.Relative));
-                    myBitmapImage2 = new BitmapImage(new Uri("Resources/05-Green.bmp", UriKind.Relative));
-                    myBitmapImage8 = new BitmapImage(new Uri("Resources/03-Green.bmp", UriKind.Relative));
-                    myBrush3.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 G-01.png", UriKind.RelativeOrAbsolute));
+                    FontBrush.Color = Color.FromArgb(255, 126, 224, 0);
+                    frameImage = new BitmapImage(new Uri("Resources/02-Green.bmp", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/08-Green.bmp", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Green.bmp", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Green.bmp", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Green.bmp", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Green.bmp", UriKind.Relative));
+                    MainDeskTop.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 G-01.png", UriKind.RelativeOrAbsolute));
                     break;
                 default:
-                    myBrush.Color = Color.FromArgb(255, 0, 165, 255);
-                    myBitmapImage = new BitmapImage(new Uri("Resources/02-Blue.bmp", UriKind.Relative));
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Blue.bmp", UriKind.Relative));
-                    myBitmapImage3 = new BitmapImage(new Uri("Resources/07-Blue.bmp", UriKind.Relative));
-                    myBitmapImage4 = new BitmapImage(new Uri("Resources/06-Blue.bmp", UriKind.Relative));
-                    myBitmapImage2 = new BitmapImage(new Uri("Resources/05-Blue.bmp", UriKind.Relative));
-                    myBitmapImage8 = new BitmapImage(new Uri("Resources/03-Blue.bmp", UriKind.Relative));
-                    myBrush3.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 B-01.png", UriKind.RelativeOrAbsolute));
+                    FontBrush.Color = Color.FromArgb(255, 0, 165, 255);
+                    frameImage = new BitmapImage(new Uri("Resources/02-Blue.bmp", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/08-Blue.bmp", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Blue.bmp", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Blue.bmp", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Blue.bmp", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Blue.bmp", UriKind.Relative));
+                    MainDeskTop.ImageSource = new BitmapImage(new Uri(@"pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 B-01.png", UriKind.RelativeOrAbsolute));
                     break;
             }
 
-            this.Background = myBrush3;
-            this.Port1Label.Foreground = myBrush;
-            this.Port2Label.Foreground = myBrush;
+            this.Background = MainDeskTop;
+            this.Port1Label.Foreground = FontBrush;
+            this.Port2Label.Foreground = FontBrush;
 
             // The active mode's box gets the skin colour and the other gets grey. This must run
             // after IsChecked is set above, because it reads that state.
             if (true == Port1Mode0CheckBox.IsChecked)
             {
-                Port1Mode0CheckBox.Foreground = myBrush;
-                Port1Mode1CheckBox.Foreground = myBrush2;
+                Port1Mode0CheckBox.Foreground = FontBrush;
+                Port1Mode1CheckBox.Foreground = UnSpotlightBrush;
             }
             else
             {
-                Port1Mode0CheckBox.Foreground = myBrush2;
-                Port1Mode1CheckBox.Foreground = myBrush;
+                Port1Mode0CheckBox.Foreground = UnSpotlightBrush;
+                Port1Mode1CheckBox.Foreground = FontBrush;
             }
 
             if (true == Port2Mode0CheckBox.IsChecked)
             {
-                Port2Mode0CheckBox.Foreground = myBrush;
-                Port2Mode1CheckBox.Foreground = myBrush2;
+                Port2Mode0CheckBox.Foreground = FontBrush;
+                Port2Mode1CheckBox.Foreground = UnSpotlightBrush;
             }
             else
             {
-                Port2Mode0CheckBox.Foreground = myBrush2;
-                Port2Mode1CheckBox.Foreground = myBrush;
+                Port2Mode0CheckBox.Foreground = UnSpotlightBrush;
+                Port2Mode1CheckBox.Foreground = FontBrush;
             }
 
             // 色の設定
-            PortStatusFrame.Source = myBitmapImage;
+            PortStatusFrame.Source = frameImage;
             PortStatusFrame.Stretch = System.Windows.Media.Stretch.Fill;
 
             // my Devices Label
             if (Vendor[0] != 0x0)
             {
-                Port1StatusImage.Source = (true == Port1Mode0CheckBox.IsChecked) ? myBitmapImage2 : myBitmapImage4;
+                Port1StatusImage.Source = (true == Port1Mode0CheckBox.IsChecked) ? deviceOnImage : portOffImage;
                 Port1Label.Content = (true == Port1Mode0CheckBox.IsChecked) ? Get_VendorName(Vendor[0], Product[0]) : "";
             }
             else
             {
                 // With no device and the port ON, Get_VendorName(0, …) yields "No Device". The
                 // label is then greyed, overriding the skin colour set earlier.
-                Port1StatusImage.Source = (true == Port1Mode0CheckBox.IsChecked) ? myBitmapImage3 : myBitmapImage4;
+                Port1StatusImage.Source = (true == Port1Mode0CheckBox.IsChecked) ? noDeviceOnImage : portOffImage;
                 Port1Label.Content = (true == Port1Mode0CheckBox.IsChecked) ? Get_VendorName(Vendor[0], Product[0]) : "";
-                Port1Label.Foreground = myBrush2;
+                Port1Label.Foreground = UnSpotlightBrush;
             }
 
             if (Vendor[1] != 0x0)
             {
-                Port2StatusImage.Source = (true == Port2Mode0CheckBox.IsChecked) ? myBitmapImage2 : myBitmapImage4;
+                Port2StatusImage.Source = (true == Port2Mode0CheckBox.IsChecked) ? deviceOnImage : portOffImage;
                 Port2Label.Content = (true == Port2Mode0CheckBox.IsChecked) ? Get_VendorName(Vendor[1], Product[1]) : "";
             }
             else
             {
-                Port2StatusImage.Source = (true == Port2Mode0CheckBox.IsChecked) ? myBitmapImage3 : myBitmapImage4;
+                Port2StatusImage.Source = (true == Port2Mode0CheckBox.IsChecked) ? noDeviceOnImage : portOffImage;
                 Port2Label.Content = (true == Port2Mode0CheckBox.IsChecked) ? Get_VendorName(Vendor[1], Product[1]) : "";
-                Port2Label.Foreground = myBrush2;
+                Port2Label.Foreground = UnSpotlightBrush;
             }
 
             // The 03 skin bitmap marks a port with a device attached. The skin-independent 04-All
             // bitmap marks an empty port.
-            Port1Fact.Source = (Vendor[0] != 0x0) ? myBitmapImage8 : myBitmapImage7;
-            Port2Fact.Source = (Vendor[1] != 0x0) ? myBitmapImage8 : myBitmapImage7;
+            Port1Fact.Source = (Vendor[0] != 0x0) ? attachedPortImage : emptyPortImage;
+            Port2Fact.Source = (Vendor[1] != 0x0) ? attachedPortImage : emptyPortImage;
 
-            Rescan_Image.Source = myBitmapImage6;
+            Rescan_Image.Source = rescanImage;
 
             // Check_Mobile also returns true for vendor 0, so an empty port keeps its mode boxes
             // enabled. Only a recognised non-mobile device disables them and greys both boxes.
@@ -714,8 +714,8 @@ namespace OnOffCharge2
             {
                 Port1Mode0CheckBox.IsEnabled = false;
                 Port1Mode1CheckBox.IsEnabled = false;
-                Port1Mode0CheckBox.Foreground = myBrush2;
-                Port1Mode1CheckBox.Foreground = myBrush2;
+                Port1Mode0CheckBox.Foreground = UnSpotlightBrush;
+                Port1Mode1CheckBox.Foreground = UnSpotlightBrush;
             }
 
             if (true == Check_Mobile(Vendor[1], Product[1]))
@@ -727,8 +727,8 @@ namespace OnOffCharge2
             {
                 Port2Mode0CheckBox.IsEnabled = false;
                 Port2Mode1CheckBox.IsEnabled = false;
-                Port2Mode0CheckBox.Foreground = myBrush2;
-                Port2Mode1CheckBox.Foreground = myBrush2;
+                Port2Mode0CheckBox.Foreground = UnSpotlightBrush;
+                Port2Mode1CheckBox.Foreground = UnSpotlightBrush;
             }
         }
 
@@ -1324,25 +1324,25 @@ namespace OnOffCharge2
             GuiSkinInfo skininfo = new GuiSkinInfo();
             GuiSkinColor skinColor = GuiSkinColor.Blue;
             skininfo.GetColor(out skinColor);
-            BitmapImage myBitmapImage6;
+            BitmapImage cpic;
 
             switch (skinColor)
             {
                 case GuiSkinColor.Orange:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan O2.jpg", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/Rescan O2.jpg", UriKind.Relative));
                     break;
                 case GuiSkinColor.Green:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan G2.jpg", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/Rescan G2.jpg", UriKind.Relative));
                     break;
                 default:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/Rescan B2.jpg", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/Rescan B2.jpg", UriKind.Relative));
                     break;
             }
             // Shrinks the 100×100 image to 95% around its centre (50, 50) while hovered.
             // MouseLeave removes the transform.
-            ScaleTransform scale1 = new ScaleTransform(0.95, 0.95, 50, 50);
-            Rescan_Image.Source = myBitmapImage6;
-            Rescan_Image.RenderTransform = scale1;
+            ScaleTransform scaleTransform = new ScaleTransform(0.95, 0.95, 50, 50);
+            Rescan_Image.Source = cpic;
+            Rescan_Image.RenderTransform = scaleTransform;
         }
 
         private void RescanImage_MouseLeave(object sender, MouseEventArgs e)
@@ -1350,22 +1350,22 @@ namespace OnOffCharge2
             GuiSkinInfo skininfo = new GuiSkinInfo();
             GuiSkinColor skinColor = GuiSkinColor.Blue;
             skininfo.GetColor(out skinColor);
-            BitmapImage myBitmapImage6;
+            BitmapImage cpic;
 
             switch (skinColor)
             {
                 case GuiSkinColor.Orange:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Orange.bmp", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/08-Orange.bmp", UriKind.Relative));
                     break;
                 case GuiSkinColor.Green:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Green.bmp", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/08-Green.bmp", UriKind.Relative));
                     break;
                 default:
-                    myBitmapImage6 = new BitmapImage(new Uri("Resources/08-Blue.bmp", UriKind.Relative));
+                    cpic = new BitmapImage(new Uri("Resources/08-Blue.bmp", UriKind.Relative));
                     break;
             }
 
-            Rescan_Image.Source = myBitmapImage6;
+            Rescan_Image.Source = cpic;
             Rescan_Image.RenderTransform = null;
         }
     }

@@ -491,52 +491,52 @@ namespace OnOffCharge2
             Port2Mode1CheckBox.IsChecked = !Port2Mode0CheckBox.IsChecked;
             SolidColorBrush FontBrush = new SolidColorBrush();
             SolidColorBrush UnSpotlightBrush = new SolidColorBrush();
-            BitmapImage cpic06 = new BitmapImage(new Uri("Resources/04-All.png", UriKind.Relative));
+            BitmapImage emptyPortImage = new BitmapImage(new Uri("Resources/04-All.png", UriKind.Relative));
             ImageBrush MainDeskTop = new ImageBrush();
             UnSpotlightBrush.Color = System.Windows.Media.Color.FromArgb(255, 100, 100, 100);
-            BitmapImage cpic01 = new BitmapImage(new Uri("Resources/02-All.png", UriKind.Relative));
-            BitmapImage cpic02, cpic05, cpic07, cpic09, cpic10;
+            BitmapImage frameImage = new BitmapImage(new Uri("Resources/02-All.png", UriKind.Relative));
+            BitmapImage noDeviceOnImage, portOffImage, deviceOnImage, attachedPortImage, rescanImage;
 
             switch (skinColor)
             {
                 case GuiSkinColor.Orange:
                     FontBrush.Color = System.Windows.Media.Color.FromArgb(255, 254, 101, 0);
-                    cpic10 = new BitmapImage(new Uri("Resources/Rescan O1.png", UriKind.Relative));
-                    cpic02 = new BitmapImage(new Uri("Resources/07-Orange.png", UriKind.Relative));
-                    cpic05 = new BitmapImage(new Uri("Resources/06-Orange.png", UriKind.Relative));
-                    cpic07 = new BitmapImage(new Uri("Resources/05-Orange.png", UriKind.Relative));
-                    cpic09 = new BitmapImage(new Uri("Resources/03-Orange.png", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/Rescan O1.png", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Orange.png", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Orange.png", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Orange.png", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Orange.png", UriKind.Relative));
                     MainDeskTop.ImageSource = new BitmapImage(new Uri("pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 O-01.png",
                                                                        UriKind.RelativeOrAbsolute));
                     break;
                 case GuiSkinColor.Green:
                     FontBrush.Color = System.Windows.Media.Color.FromArgb(255, 126, 224, 0);
-                    cpic10 = new BitmapImage(new Uri("Resources/Rescan G1.png", UriKind.Relative));
-                    cpic02 = new BitmapImage(new Uri("Resources/07-Green.png", UriKind.Relative));
-                    cpic05 = new BitmapImage(new Uri("Resources/06-Green.png", UriKind.Relative));
-                    cpic07 = new BitmapImage(new Uri("Resources/05-Green.png", UriKind.Relative));
-                    cpic09 = new BitmapImage(new Uri("Resources/03-Green.png", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/Rescan G1.png", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Green.png", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Green.png", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Green.png", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Green.png", UriKind.Relative));
                     MainDeskTop.ImageSource = new BitmapImage(new Uri("pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 G-01.png",
                                                                        UriKind.RelativeOrAbsolute));
                     break;
                 case GuiSkinColor.Red:
                     FontBrush.Color = System.Windows.Media.Color.FromArgb(255, 255, 0, 0);
-                    cpic10 = new BitmapImage(new Uri("Resources/Rescan R1.png", UriKind.Relative));
-                    cpic02 = new BitmapImage(new Uri("Resources/07-Red.png", UriKind.Relative));
-                    cpic05 = new BitmapImage(new Uri("Resources/06-Red.png", UriKind.Relative));
-                    cpic07 = new BitmapImage(new Uri("Resources/05-Red.png", UriKind.Relative));
-                    cpic09 = new BitmapImage(new Uri("Resources/03-Red.png", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/Rescan R1.png", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Red.png", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Red.png", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Red.png", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Red.png", UriKind.Relative));
                     MainDeskTop.ImageSource = new BitmapImage(new Uri("pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 R-01.png",
                                                                        UriKind.RelativeOrAbsolute));
                     break;
                 case GuiSkinColor.Blue:
                 default:
                     FontBrush.Color = System.Windows.Media.Color.FromArgb(255, 0, 165, 255);
-                    cpic10 = new BitmapImage(new Uri("Resources/Rescan B1.png", UriKind.Relative));
-                    cpic02 = new BitmapImage(new Uri("Resources/07-Blue.png", UriKind.Relative));
-                    cpic05 = new BitmapImage(new Uri("Resources/06-Blue.png", UriKind.Relative));
-                    cpic07 = new BitmapImage(new Uri("Resources/05-Blue.png", UriKind.Relative));
-                    cpic09 = new BitmapImage(new Uri("Resources/03-Blue.png", UriKind.Relative));
+                    rescanImage = new BitmapImage(new Uri("Resources/Rescan B1.png", UriKind.Relative));
+                    noDeviceOnImage = new BitmapImage(new Uri("Resources/07-Blue.png", UriKind.Relative));
+                    portOffImage = new BitmapImage(new Uri("Resources/06-Blue.png", UriKind.Relative));
+                    deviceOnImage = new BitmapImage(new Uri("Resources/05-Blue.png", UriKind.Relative));
+                    attachedPortImage = new BitmapImage(new Uri("Resources/03-Blue.png", UriKind.Relative));
                     MainDeskTop.ImageSource = new BitmapImage(new Uri("pack://application:,,,/OnOffCharge2;component/Resources/12 ON-OFF Charge 2 B-01.png",
                                                                        UriKind.RelativeOrAbsolute));
                     break;
@@ -571,7 +571,7 @@ namespace OnOffCharge2
             }
             
 
-            PortStatusFrame.Source = cpic01;
+            PortStatusFrame.Source = frameImage;
             PortStatusFrame.Stretch = Stretch.Fill;
             
 
@@ -580,7 +580,7 @@ namespace OnOffCharge2
             if (possible_vendorid[0] != 0x00)
             {
                 Port1StatusImage.Source = (Port1Mode0CheckBox.IsChecked == true) ? 
-                    cpic07 : cpic05;
+                    deviceOnImage : portOffImage;
                 Port1Label.Content = (Port1Mode0CheckBox.IsChecked == true)? 
                     Get_VendorName(possible_vendorid[0], possible_productid[0]) :
                     "";
@@ -590,7 +590,7 @@ namespace OnOffCharge2
                 // With no vendor and the port on, the label reads "No Device" (vendor 0) and is
                 // dimmed.
                 Port1StatusImage.Source = (Port1Mode0CheckBox.IsChecked == true) ? 
-                    cpic02 : cpic05;
+                    noDeviceOnImage : portOffImage;
                 Port1Label.Content = (Port1Mode0CheckBox.IsChecked == true) ? 
                     Get_VendorName(possible_vendorid[0], possible_productid[0]) :
                     "";
@@ -600,7 +600,7 @@ namespace OnOffCharge2
             if (possible_vendorid[1] != 0x00)
             {
                 Port2StatusImage.Source = (Port2Mode0CheckBox.IsChecked == true) ? 
-                    cpic07 : cpic05;
+                    deviceOnImage : portOffImage;
                 Port2Label.Content = (Port2Mode0CheckBox.IsChecked == true) ? 
                     Get_VendorName(possible_vendorid[1], possible_productid[1]) :
                     "";
@@ -608,7 +608,7 @@ namespace OnOffCharge2
             else
             {
                 Port2StatusImage.Source = (Port2Mode0CheckBox.IsChecked == true) ? 
-                    cpic02 : cpic05;
+                    noDeviceOnImage : portOffImage;
                 Port2Label.Content = (Port2Mode0CheckBox.IsChecked == true) ?
                     Get_VendorName(possible_vendorid[1], possible_productid[1]) :
                     "";
@@ -617,9 +617,9 @@ namespace OnOffCharge2
 
             // The neutral picture is shown for an empty port, and the skin-coloured one once any
             // vendor id is reported.
-            Port1Fact.Source = (possible_vendorid[0] == 0x00) ? cpic06 : cpic09;
-            Port2Fact.Source = (possible_vendorid[1] == 0x00) ? cpic06 : cpic09;
-            Rescan_Image.Source = cpic10;
+            Port1Fact.Source = (possible_vendorid[0] == 0x00) ? emptyPortImage : attachedPortImage;
+            Port2Fact.Source = (possible_vendorid[1] == 0x00) ? emptyPortImage : attachedPortImage;
+            Rescan_Image.Source = rescanImage;
 
             // Vendor 0 counts as mobile, so an empty port keeps its On/Off boxes enabled. Only a
             // recognised non-mobile id disables them.
