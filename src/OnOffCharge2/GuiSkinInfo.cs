@@ -26,18 +26,15 @@ namespace OnOffCharge2
 
         public void GetColor(out GuiSkinColor pSkinColor)
         {
-            string tmpColor = string.Empty;
             string inputColor = string.Empty;
-            int colorNumber = 1;                                    // default Blue
-            RegistryKey localkey = null;
-            RegistryKey appCenterKey = null;
+            int colorNumber = (int)GuiSkinColor.Blue;
 
             pSkinColor = GuiSkinColor.Blue;
 
             // The 32-bit registry view is read whatever the process bitness, so 64-bit Windows
             // reads the redirected 32-bit copy of the key.
-            using (localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-            using (appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY))
+            using (RegistryKey localkey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (RegistryKey appCenterKey = localkey.OpenSubKey(REG_APP_CENTER_KEY))
             {
                 if (appCenterKey != null)
                 {
