@@ -278,8 +278,7 @@ namespace OnOffCharge2
             Microsoft.Win32.SystemEvents.PowerModeChanged += SystemEvents_PowerModeChanged;
 
             //WPFでWndProcを使う
-            WindowInteropHelper helper = new WindowInteropHelper(this);
-            HwndSource source = HwndSource.FromHwnd(helper.Handle);
+            HwndSource source = HwndSource.FromHwnd(hWnd);
 
             // Without this hook, the SystemSuspending and SystemResuming routed events are never
             // raised.

@@ -210,8 +210,7 @@ namespace OnOffCharge2
             // removed in MainWindow_Closed.
             Microsoft.Win32.SystemEvents.PowerModeChanged += new Microsoft.Win32.PowerModeChangedEventHandler(SystemEvents_PowerModeChanged);
 
-            WindowInteropHelper helper = new WindowInteropHelper(this);
-            HwndSource source = HwndSource.FromHwnd(helper.Handle);
+            HwndSource source = HwndSource.FromHwnd(handle);
             source.AddHook(MessageProc);
             SystemSuspending += new RoutedEventHandler(MainWindow_SystemSuspending);
             SystemResuming += new RoutedEventHandler(MainWindow_SystemResuming);
